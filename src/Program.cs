@@ -55,7 +55,7 @@ namespace ExampleBugFlexReport
                     {
                         // The cast yields null if the sender is not a C1FlexReport, in which case
                         // nothing is added.
-                        var rptMaxHeight = (sender as C1FlexReport);
+                        var rptMaxHeight = sender as C1FlexReport;
                         if (!(rptMaxHeight is null))
                         {
                             // Hidden sections still raise PrintSection, so only visible ones add
@@ -63,8 +63,8 @@ namespace ExampleBugFlexReport
                             // plus header and footer sections.
                             var currentSection = rptMaxHeight.Sections[internalArgs.Section];
                             if (currentSection.Visible)
-                                intMaxHeight += rptMaxHeight.Sections[internalArgs.Section].RenderHeight;
-                        } 
+                                intMaxHeight += currentSection.RenderHeight;
+                        }
                     };
                     rpt.Render();
                     // The height measured on the throwaway report becomes the page height of the
@@ -78,7 +78,7 @@ namespace ExampleBugFlexReport
             {
                 //crea un nuovo oggetto printer settings dove vengono messe le propietà della stampante
                 rptPrint.DefaultPrintOptions.PrinterSettings = new PrinterSettings();
-            };
+            }
             //aggiunge il nome di stampatnte 
             rptPrint.DefaultPrintOptions.PrinterSettings.PrinterName = strStampante;
             //imposta il numero di copie delle stampa per la stampante, la proprietà copies è di tipo short, intero con segno di 16 bit
