@@ -37,7 +37,7 @@ namespace ExampleBugFlexReport
             if (rptPrint.Layout.PaperSize == PaperKind.Custom && rptPrint.Layout.ColumnLayout != ColumnLayoutEnum.BandTopToBottom)
             {
                 //misura dell altezza della stampa sulla base del contenuto
-                double intMaxHeight = 0;
+                double dblMaxHeight = 0;
                 // A second report instance is rendered only to measure content, so the
                 // PrintSection handler and its render pass leave rptPrint untouched.
                 using (var rpt = new C1FlexReport())
@@ -49,28 +49,28 @@ namespace ExampleBugFlexReport
                     //crea il recordset con il ds di questa transizione
                     rpt.DataSource.Recordset = dsTemp.DefaultView;
                     //aggiunge i margini superiore e inferiore del layout
-                    intMaxHeight = rpt.Layout.MarginTop + rpt.Layout.MarginBottom;
+                    dblMaxHeight = rpt.Layout.MarginTop + rpt.Layout.MarginBottom;
                     //registra un gestore che somma l'altezza di ogni sezione visibile stampata
-                    rpt.PrintSection += (sender, internalArgs) =>
+                    rpt.PrintSection += (sender, e) =>
                     {
                         // The cast yields null if the sender is not a C1FlexReport, in which case
                         // nothing is added.
-                        var rptMaxHeight = sender as C1FlexReport;
-                        if (!(rptMaxHeight is null))
+                        var rptSender = sender as C1FlexReport;
+                        if (!(rptSender is null))
                         {
                             // Hidden sections still raise PrintSection, so only visible ones add
                             // their RenderHeight; with no data rows the total is just the margins
                             // plus header and footer sections.
-                            var currentSection = rptMaxHeight.Sections[internalArgs.Section];
+                            var currentSection = rptSender.Sections[e.Section];
                             if (currentSection.Visible)
-                                intMaxHeight += currentSection.RenderHeight;
+                                dblMaxHeight += currentSection.RenderHeight;
                         }
                     };
                     rpt.Render();
                     // The height measured on the throwaway report becomes the page height of the
                     // report actually printed, so this must run before rptPrint.Render below or
                     // the page keeps its layout height.
-                    rptPrint.Layout.CustomHeight = intMaxHeight;
+                    rptPrint.Layout.CustomHeight = dblMaxHeight;
                 }
             }
             //controlla se il valore ritornato dalla proprietà di ritorno è null
